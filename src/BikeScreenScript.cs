@@ -730,7 +730,7 @@ public class BikeScreenScript : MonoBehaviour {
 		} else if (bikeselection.Equals ("Road Fighter")) { // road fighter
 			bikeAchievement = "road_fighter_unlocked";
 		}
-		iOsAchievements.instance.SendAchievement(bikeAchievement);
+		AppleGameCenter.Instance ().AddAchievement (bikeAchievement);
 	}
 
 	private void SetSpecialOffer(){

@@ -496,7 +496,7 @@ public class Decorations : MonoBehaviour {
 		PlayerPrefsManager.instance.Load ();
 		stageselection = PlayerPrefsManager.instance.stageselection;
 		bikeselection = PlayerPrefsManager.instance.bikeselection;
-		raldenoChallenge = PlayerPrefsManager.instance.raldenoChallenge;
+		raldenoChallenge = PlayerPrefsManager.instance.heyplayChallenge;
 	}
 
 

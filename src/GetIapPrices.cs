@@ -5,7 +5,6 @@ using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 using System.Collections;
 using UnityEngine.Purchasing;
-using UnityEngine.Purchasing.Extension;
 
 public class GetIapPrices : MonoBehaviour {
 
@@ -25,22 +24,23 @@ public class GetIapPrices : MonoBehaviour {
     private string specialOffer7;
     private string specialOffer8;
     private string specialOffer9;
-    private string specialOffer10;
+    private string specialOffer10 = "--";
     //IAPs
 
     public void InitPrices () {
-		
+		purchaser = GetComponent<Purchaser>();
+		StartCoroutine(GetPrices());
 	}
     /// <summary>
-    /// Waits one frame, then reads every price from purchaser, repeating until special_offer10
-    /// comes back as "--". It then logs the result.
+    /// Reads every price from purchaser, waiting a frame between tries, until special_offer10 has a
+    /// price ("--" means the store is not ready). It then logs the result.
     /// </summary>
     IEnumerator GetPrices()
     {
         Debug.Log("GetPrices()1");
-        yield return null;
-        while (!specialOffer10.Equals("--"))
+        while (specialOffer10.Equals("--"))
         {
+            yield return null;
             Debug.Log("GetPrices()2");
             coinsMultiplier1 = purchaser.GetPrice("coins_multiplier1");
             coinsMultiplier2 = purchaser.GetPrice("coins_multiplier2");

@@ -4,8 +4,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using GooglePlayGames;
 using GooglePlayGames.BasicApi;
-using GooglePlayGames.BasicApi.SavedGame;
-using GooglePlayGames.BasicApi.Multiplayer;
 using UnityEngine.SceneManagement;
 
 public class GooglePGames : MonoBehaviour

@@ -4,8 +4,8 @@ using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 
 /// <summary>
-/// Handles pointer down and up on a menu button; both handlers are empty, so the two colors are
-/// never applied here.
+/// Tints the menu button's Image with pressedColor while the pointer is down and with normalColor
+/// when it is released.
 /// </summary>
 public class MenuButton : MonoBehaviour, IPointerDownHandler, IPointerUpHandler{
 
@@ -13,8 +13,10 @@ public class MenuButton : MonoBehaviour, IPointerDownHandler, IPointerUpHandler{
 	public Color pressedColor;
 
 	public void OnPointerUp(PointerEventData eventData){
+		GetComponent<Image>().color = normalColor;
 	}
 
 	public void OnPointerDown(PointerEventData eventData){
+		GetComponent<Image>().color = pressedColor;
 	}
 }

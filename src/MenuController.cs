@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using Fyber;
 using UnityEngine.UI;
 using UnityEngine.Purchasing;
 using UnitySocial;
@@ -310,7 +309,7 @@ public class MenuController : MonoBehaviour {
 		PlayerPrefsManager.instance.loggedIn = false;
 		windowLoginGoogle.SetActive (false);
 		SaveSettings ();
-		((GooglePGames)(object)Social.Active).OnLogOut ();
+		GooglePGames.Instance ().OnLogOut ();
 	}
 
 	/// <summary>

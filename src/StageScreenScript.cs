@@ -969,7 +969,7 @@ public class StageScreenScript : MonoBehaviour {
 			achievementId = "mountain_unlocked";
 		}
 
-		iOsAchievements.instance.SendAchievement (achievementId);
+		AppleGameCenter.Instance ().AddAchievement (achievementId);
 	}
 
 	public void ClickGoalsButton()
