@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using UnitySocial;
 using UnitySocial.Entities;
 using UnityEngine;
@@ -103,9 +104,6 @@ public static class Program
 		case "untouch":
 			Host.Untouch (Active (words [0]), Active (words [1]));
 			break;
-		case "platform":
-			Host.SetPlatform (Enum.Parse<RuntimePlatform> (words [0], true));
-			break;
 		case "challenge":
 			Challenges.onChallengeStarted.Invoke (new ChallengeStatus {
 				name = words [0],
@@ -126,12 +124,13 @@ public static class Program
 		}
 	}
 
-	public static void Main ()
+	// The one argument, if any, is the platform the game runs on (Android, IPhonePlayer).
+	public static void Main (string[] args)
 	{
-		Scenes.Boot ();
+		Scenes.Boot (args.Length > 0 ? Enum.Parse<RuntimePlatform> (args [0], true) : RuntimePlatform.LinuxPlayer);
 		string line;
 		while (!Host.QuitRequested && (line = Console.ReadLine ()) != null) {
-			line = line.Split ('#') [0].Trim ();
+			line = Regex.Replace (line, @"(^|\s)#.*$", string.Empty).Trim ();
 			if (line.Length == 0)
 				continue;
 			Console.WriteLine ("> " + line);

@@ -25,10 +25,17 @@ public static class Scenes
 		{ "damagePrefab", "Damage" }, { "wrenchPrefab", "Damage" }, { "goldPrefab", "Gold" }
 	};
 
-	// Starts the game as the engine does: the first scene runs a frame, then the menu loads.
-	public static void Boot ()
+	// Starts the game on a platform as the engine does: the first scene runs a frame, then the
+	// menu loads.
+	public static void Boot (RuntimePlatform platform = RuntimePlatform.LinuxPlayer)
 	{
 		Host.Reset ();
+		// The game's static state (singletons, store, cached ads, flags) starts over, as in a new
+		// process; its static strings are names that never change.
+		foreach (FieldInfo field in typeof (MenuController).Assembly.GetTypes ().SelectMany (t => t.GetFields (BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)))
+			if (!field.IsLiteral && !field.IsInitOnly && field.FieldType != typeof (string) && !field.DeclaringType.IsGenericTypeDefinition)
+				field.SetValue (null, field.FieldType.IsValueType ? Activator.CreateInstance (field.FieldType) : null);
+		Host.SetPlatform (platform);
 		Host.RegisterScene ("Start", BuildStart);
 		Host.RegisterScene ("Menu", BuildMenu);
 		Host.RegisterScene ("GameRunning", BuildGameRunning);
@@ -65,6 +72,7 @@ public static class Scenes
 			GameObject prefab = Host.Prefab (Obj (name));
 			prefab.tag = tags.GetValueOrDefault (name, "Untagged");
 			Add<SpriteRenderer> (prefab);
+			Add<Collider2D> (prefab, c => c.isTrigger = tags.ContainsKey (name));
 			return prefab;
 		}
 		if (type == typeof (GameObject)) {
@@ -133,7 +141,11 @@ public static class Scenes
 		BikeScreenScript bikeScreen = Add<BikeScreenScript> (menu.bikeScreenScript);
 		Add<Purchaser> (menu.bikeScreenScript);
 		menu.upgradeScreenScript = Obj ("UpgradeScreenScript", menu.upgradeScreen);
-		Add<UpgradeScreenScript> (menu.upgradeScreenScript);
+		UpgradeScreenScript upgradeScreen = Add<UpgradeScreenScript> (menu.upgradeScreenScript);
+		upgradeScreen.windowGetDailyBonus = Obj ("windowGetDailyBonus", menu.upgradeScreenScript);
+		upgradeScreen.windowGetDriveBonus = Obj ("windowGetDriveBonus", menu.upgradeScreenScript);
+		Label ("GetCoinsText", upgradeScreen.windowGetDailyBonus, string.Empty);
+		Label ("GetCoinsText", upgradeScreen.windowGetDriveBonus, string.Empty);
 		Add<Purchaser> (menu.upgradeScreenScript);
 		menu.stageScreenScript = Obj ("StageScreenScript", menu.stageScreen);
 		Add<StageScreenScript> (menu.stageScreenScript);

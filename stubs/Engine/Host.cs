@@ -58,12 +58,18 @@ namespace UnityEngine
 				Input.released.Add (key);
 		}
 
+		// A's components are told that B touched them: a trigger collider of B enters once;
+		// anything else collides now and stays at every fixed step until Untouch.
 		public static void Touch (GameObject a, GameObject b, Vector2 relativeVelocity)
 		{
-			Engine.contacts.Add ((a, b, relativeVelocity));
+			Collider2D trigger = b.GetComponents<Collider2D> ().FirstOrDefault (c => c.isTrigger);
+			if (trigger == null)
+				Engine.contacts.Add ((a, b, relativeVelocity));
 			foreach (Behaviour c in a.components.OfType<Behaviour> ().ToList ()) {
-				Engine.Send (c, "OnCollisionEnter2D", new Collision2D (b, relativeVelocity));
-				Engine.Send (c, "OnTriggerEnter2D", new Collider2D { gameObject = b });
+				if (trigger != null)
+					Engine.Send (c, "OnTriggerEnter2D", trigger);
+				else
+					Engine.Send (c, "OnCollisionEnter2D", new Collision2D (b, relativeVelocity));
 			}
 		}
 

@@ -35,6 +35,7 @@ namespace UnityEngine
 	public class Collider2D : Behaviour
 	{
 		public PhysicsMaterial2D sharedMaterial;
+		public bool isTrigger;
 	}
 
 	public class EdgeCollider2D : Collider2D
