@@ -18,17 +18,6 @@ public class MenuTests
 	static StageScreenScript StageScreen => Find<StageScreenScript> ("StageScreenScript");
 	static CoinStoreScreenScript CoinStore => Find<CoinStoreScreenScript> ("CoinStoreScreenScript");
 
-	public static ChallengeStatus Challenge (string stage, string opponent, string session = null)
-	{
-		return new ChallengeStatus {
-			name = stage,
-			opponents = new[] {
-				new ChallengeParticipant { user = new User { username = "me#0001" } },
-				new ChallengeParticipant { user = new User { username = opponent }, bestTry = session == null ? null : new ChallengeScore { sessionId = session } }
-			}
-		};
-	}
-
 	[Fact]
 	public void M1_BikeScreenShowsATappedBikeAndGoesOn ()
 	{
@@ -190,7 +179,7 @@ public class MenuTests
 		BikeScreen.ClickUnlock ();
 		for (int ride = 0; ride < 2; ride++) {
 			Ride ("Alps", "Retro Rider");
-			RideTests.Crash ();
+			Crash ();
 			World.ClickMenu ();
 			Frames (2);
 		}

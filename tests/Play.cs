@@ -2,6 +2,7 @@
 // example's scene code.
 using System;
 using System.Linq;
+using UnitySocial.Entities;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -70,6 +71,24 @@ static class Play
 			Find<TutorialScreenScript> ("TutorialScreenScript").ClickPlay ();
 		Frames (2);
 		Assert.Equal ("GameRunning", Host.ActiveScene);
+	}
+
+	// The head hits the ground; the round ends a second later.
+	public static void Crash ()
+	{
+		Touch ("terrainCollider1", "head");
+		Frames (52);
+	}
+
+	public static ChallengeStatus Challenge (string stage, string opponent, string session = null)
+	{
+		return new ChallengeStatus {
+			name = stage,
+			opponents = new[] {
+				new ChallengeParticipant { user = new User { username = "me#0001" } },
+				new ChallengeParticipant { user = new User { username = opponent }, bestTry = session == null ? null : new ChallengeScore { sessionId = session } }
+			}
+		};
 	}
 
 	public static void Touch (string a, string b, float rvx = 0, float rvy = 0)

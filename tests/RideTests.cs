@@ -12,13 +12,6 @@ using static Play;
 
 public class RideTests
 {
-	// The head hits the ground; the round ends a second later.
-	public static void Crash ()
-	{
-		Touch ("terrainCollider1", "head");
-		Frames (52);
-	}
-
 	static GameObject[] Clones (string prefab) => Host.Objects.Where (g => g.name == prefab + "(Clone)").ToArray ();
 
 	[Fact]
@@ -248,7 +241,7 @@ public class RideTests
 	public void R10_AChallengeRideRecordsTheRiderAndReplaysTheOpponent ()
 	{
 		Scenes.Boot ();
-		Challenges.onChallengeStarted.Invoke (MenuTests.Challenge ("Alps", "Rival#5678"));
+		Challenges.onChallengeStarted.Invoke (Challenge ("Alps", "Rival#5678"));
 		Frames (3);
 		Trunk.GetComponent<Rigidbody2D> ().velocity = new Vector2 (40, 0);
 		Frames (20);
@@ -258,7 +251,7 @@ public class RideTests
 		Assert.False (Prefs.heyplayChallenge);
 		World.ClickMenu ();
 		Frames (2);
-		Challenges.onChallengeStarted.Invoke (MenuTests.Challenge ("Alps", "Rival#5678", session));
+		Challenges.onChallengeStarted.Invoke (Challenge ("Alps", "Rival#5678", session));
 		Assert.True (Logged ("Challenge payload loaded"));
 		Frames (3);
 		Assert.True (World.ghost.activeSelf);

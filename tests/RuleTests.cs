@@ -126,7 +126,7 @@ public class RuleTests
 		World.AddCoins (20);
 		Trunk.transform.position = new Vector3 (82.6f + 4 * 2200, 1490);
 		Frames (1);
-		RideTests.Crash ();
+		Crash ();
 		Assert.Equal (8 * 20, World.tempCoins);
 		Assert.False (World.earnedGoal1);
 		Assert.True (World.earnedGoal2 && World.earnedGoal3 && World.earnedGoal4);
@@ -146,7 +146,7 @@ public class RuleTests
 		Ride ();
 		Trunk.transform.position = new Vector3 (82.6f + 4 * 100, 370);
 		Frames (1);
-		RideTests.Crash ();
+		Crash ();
 		Frames (120);
 		FinishScreen finish = World.finishScreen.GetComponent<FinishScreen> ();
 		Assert.Equal (0, finish.bestRecordNotification.color.a);
@@ -161,7 +161,7 @@ public class RuleTests
 		Ride ();
 		Trunk.transform.position = new Vector3 (82.6f + 4 * 450, 370);
 		Frames (1);
-		RideTests.Crash ();
+		Crash ();
 		FinishScreen finish = World.finishScreen.GetComponent<FinishScreen> ();
 		Frames (8);
 		Assert.InRange (finish.yourDistanceHeader.color.a, 0.04f, 0.1f);
@@ -193,7 +193,7 @@ public class RuleTests
 		Assert.Equal ("99m", Text ("Decorations", "damageDistanceText"));
 		World.ClickMenu ();
 		Frames (2);
-		Challenges.onChallengeStarted.Invoke (MenuTests.Challenge ("Alps", "Rival#5678"));
+		Challenges.onChallengeStarted.Invoke (Challenge ("Alps", "Rival#5678"));
 		Frames (3);
 		Trunk.transform.position = new Vector3 (400, 370);
 		Frames (10);
