@@ -69,7 +69,8 @@ public static class Program
 				Console.WriteLine (PathOf (text.transform) + ": " + text.text);
 			return;
 		}
-		GameObject go = Host.Objects.FirstOrDefault (g => g.name == words [0]) ?? throw new ArgumentException ("no object " + words [0]);
+		GameObject go = Host.Objects.Where (g => ("/" + PathOf (g.transform)).EndsWith ("/" + words [0])).OrderBy (g => !g.activeInHierarchy).FirstOrDefault ()
+			?? throw new ArgumentException ("no object " + words [0]);
 		string shown = go.GetComponent<Text> ()?.text ?? go.GetComponent<TextMesh> ()?.text;
 		Console.WriteLine (PathOf (go.transform) + (go.activeInHierarchy ? " (active)" : " (inactive)") + (shown == null ? string.Empty : ": " + shown));
 	}

@@ -41,6 +41,11 @@ public static class Scenes
 		Host.RegisterScene ("GameRunning", BuildGameRunning);
 		foreach (string bike in Bikes)
 			Host.RegisterAsset ("Bikes/" + bike, BuildBike (bike));
+		// Blank placeholders for the stages' ground and sky art.
+		foreach (string stage in new[] { "Alps", "Greece", "Western", "Island", "Winter", "Desert", "Rock", "Mountain", "Canyon", "Stone", "Upland" })
+			for (int i = 1; i <= 6; i++)
+				foreach (string art in new[] { "ground", "sky" })
+					Host.RegisterAsset ("Stages/" + stage + "/textures/" + art + i, new Sprite { name = stage + " " + art + i });
 		Host.Start ("Start");
 		SceneManager.LoadScene ("Menu");
 		Host.RunFrames (2);

@@ -459,7 +459,12 @@ public class MenuTests
 		UpgradeScreen.ClickBuySpecialOffer ();
 		Assert.True (Logged ("ProcessPurchase: PASS. Product: 'special_offer2'"));
 		Assert.Equal (18000, PlayerPrefs.GetInt ("coins"));
+		Purchaser store = Menu.coinStoreScreenScript.GetComponent<Purchaser> ();
+		store.buttonCoins1.text = "old";
+		Host.SetReachability (NetworkReachability.ReachableViaLocalAreaNetwork);
 		Open ("coinStoreScreen");
+		Frames (1);
+		Assert.Equal (string.Empty, store.buttonCoins1.text);
 		Find<GetIapPrices> ("CoinStoreScreenScript").InitPrices ();
 		Frames (1);
 		Assert.True (Logged ("coinsMultiplier1: "));

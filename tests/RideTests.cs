@@ -28,6 +28,9 @@ public class RideTests
 		SelectClothesScript clothes = Find<SelectClothesScript> ("SelectClothesScript");
 		Assert.Same (clothes.shirtBodySprites [1], Find<SpriteRenderer> ("shirtBody").sprite);
 		Assert.Same (clothes.hatSprites [3], Find<SpriteRenderer> ("hat").sprite);
+		GroundSelect ground = Find<GroundSelect> ("GroundSelect");
+		Assert.Equal ("Canyon sky2", ground.skyObjects [1].GetComponent<SpriteRenderer> ().sprite.name);
+		Assert.Same (Find<TerrainTextures> ("terrainTextures1").textureStage9, Find<MeshRenderer> ("terrainTextures1").material.mainTexture);
 		Assert.NotNull (GameObject.Find ("terrainCollider5"));
 		Assert.Null (GameObject.Find ("terrainCollider6"));
 		Assert.Null (GameObject.Find ("CreateSpecialStage"));
