@@ -465,6 +465,7 @@ public class MenuTests
 		Open ("coinStoreScreen");
 		Frames (1);
 		Assert.Equal (string.Empty, store.buttonCoins1.text);
+		Host.SetReachability (NetworkReachability.NotReachable);
 		Find<GetIapPrices> ("CoinStoreScreenScript").InitPrices ();
 		Frames (1);
 		Assert.True (Logged ("coinsMultiplier1: "));
