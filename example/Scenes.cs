@@ -184,6 +184,7 @@ public static class Scenes
 		Add<FyberManager> (Obj ("FyberManager"));
 		Add<GooglePGames> (Obj ("GooglePGames"));
 		Add<AppleGameCenter> (Obj ("AppleGameCenter"));
+		Add<iOsAchievements> (Obj ("iOsAchievements"));
 		Add<SocialController> (Obj ("SocialController"));
 		Add<PushNotificationSystem> (Obj ("PushNotificationSystem"));
 		Wire ();

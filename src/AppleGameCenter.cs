@@ -64,6 +64,7 @@ public class AppleGameCenter : MonoBehaviour {
 				PlayerPrefsManager.instance.loggedIn = false;
 				Debug.Log ("login unsuccessful");
 			}
+			PlayerPrefsManager.instance.Save ();
 		});
 	}
 		

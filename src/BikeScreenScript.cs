@@ -625,6 +625,7 @@ public class BikeScreenScript : MonoBehaviour {
 
 	public void BuyRoadFighter(){
 		bikeselection = "Road Fighter";
+		SetBikeInfo ();
 
 		#if UNITY_IOS || UNITY_ANDROID
 		iapPurchaser.BuyProductID("road_fighter");
@@ -730,7 +731,7 @@ public class BikeScreenScript : MonoBehaviour {
 		} else if (bikeselection.Equals ("Road Fighter")) { // road fighter
 			bikeAchievement = "road_fighter_unlocked";
 		}
-		AppleGameCenter.Instance ().AddAchievement (bikeAchievement);
+		iOsAchievements.instance.SendAchievement(bikeAchievement);
 	}
 
 	private void SetSpecialOffer(){
@@ -762,6 +763,7 @@ public class BikeScreenScript : MonoBehaviour {
 		goalAwardOwned = PlayerPrefsManager.instance.goalAwardOwned;
 		specialOfferEnabled = PlayerPrefsManager.instance.specialOfferEnabled;
 		specialOfferRideCount = PlayerPrefsManager.instance.specialOfferRideCount;
+		specialOfferBike = PlayerPrefsManager.instance.specialOfferBike;
 		showRoadFighterAd = PlayerPrefsManager.instance.showRoadFighterAd;
 	}
 

@@ -104,6 +104,7 @@ public class GooglePGames : MonoBehaviour
 			} else {
 				PlayerPrefsManager.instance.loggedIn = false;
 			}
+			PlayerPrefsManager.instance.Save ();
 		});
 	}
 

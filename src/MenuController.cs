@@ -406,12 +406,11 @@ public class MenuController : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Writes back only language, coins, sound and music; multipliers and stage count are not saved
+	/// Writes back only language, sound and music; coins, multipliers and stage count are not saved
 	/// from here.
 	/// </summary>
 	private void SaveSettings(){
 		PlayerPrefsManager.instance.language = language;
-		PlayerPrefsManager.instance.coins = coins;
 		PlayerPrefsManager.instance.sound = sound;
 		PlayerPrefsManager.instance.music = music;
 		PlayerPrefsManager.instance.Save ();

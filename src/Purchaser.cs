@@ -281,6 +281,10 @@ public class Purchaser : MonoBehaviour, IStoreListener {
 			validPurchase = true;
 			UpgradeScreenScript instance = GameObject.Find ("UpgradeScreenScript").GetComponent<UpgradeScreenScript> ();
 			instance.IAPCallBack (validPurchase, args.purchasedProduct.definition.id);
+		} else if (String.Equals (args.purchasedProduct.definition.id, specialOffer10, StringComparison.Ordinal)) {
+			validPurchase = true;
+			UpgradeScreenScript instance = GameObject.Find ("UpgradeScreenScript").GetComponent<UpgradeScreenScript> ();
+			instance.IAPCallBack (validPurchase, args.purchasedProduct.definition.id);
 		} else if (String.Equals (args.purchasedProduct.definition.id, roadFighter, StringComparison.Ordinal)) {
 			validPurchase = true;
 			BikeScreenScript instance = GameObject.Find ("BikeScreenScript").GetComponent<BikeScreenScript> ();

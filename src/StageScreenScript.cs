@@ -969,7 +969,7 @@ public class StageScreenScript : MonoBehaviour {
 			achievementId = "mountain_unlocked";
 		}
 
-		AppleGameCenter.Instance ().AddAchievement (achievementId);
+		iOsAchievements.instance.SendAchievement (achievementId);
 	}
 
 	public void ClickGoalsButton()

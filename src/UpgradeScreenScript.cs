@@ -238,6 +238,7 @@ public class UpgradeScreenScript : MonoBehaviour
 		energyBarRectTransform = energyBar.transform as RectTransform;
 		
 		SetBars();
+		SetStrengthAvailable();
 		setPrices();
 				     
 		// Disabling Upgrade Windows
@@ -272,7 +273,6 @@ public class UpgradeScreenScript : MonoBehaviour
 		helpGlowFuel.SetActive(false);
 		helpArrowFuel.SetActive(false);
 
-		SetStrengthAvailable();
 		bool helper = SetUpgradeHelper();
 
 		//Free upgrade
@@ -1073,6 +1073,7 @@ public class UpgradeScreenScript : MonoBehaviour
 			driveMetersGoal = LotMeterBonus();
 			bonusMeters = 0;
 			EnableMeterBonus(false);
+			SaveSettings ();
 		}
 		else if (platform != 0 && FyberManager.Instance().HasRewardedVideo())
 		{

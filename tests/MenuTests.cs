@@ -76,13 +76,12 @@ public class MenuTests
 		Tap ("Road Fighter");
 		Assert.True (Shown ("BikeScreenScript", "buyNowButton"));
 		Assert.True (Shown ("BikeScreenScript", "unlockWindow"));
-		Menu.BuyRoadFighter ();
-		Purchaser purchaser = Find<Purchaser> ("BikeScreenScript");
-		purchaser.BuyProductID ("road_fighter");
+		BikeScreen.BuyRoadFighter ();
+		Assert.True (Logged ("Purchasing product asychronously: 'road_fighter'"));
 		Assert.True (Logged ("OnPurchaseFailed: FAIL. Product: 'road_fighter'"));
 		Assert.True (Prefs.bikeLocked [10]);
 		UnityPurchasing.TestMarkPaid ("road_fighter");
-		purchaser.BuyProductID ("road_fighter");
+		BikeScreen.BuyRoadFighter ();
 		Prefs.Load ();
 		Assert.False (Prefs.bikeLocked [10]);
 		Assert.False (Shown ("BikeScreenScript", "unlockWindow"));
@@ -127,6 +126,13 @@ public class MenuTests
 		Assert.True (Shown ("UpgradeScreenScript", "windowNeedCoins"));
 		Assert.Equal ("You need 49 more coins.", Text ("UpgradeScreenScript", "needCoinsText"));
 		Assert.Equal (0, PlayerPrefs.GetInt ("powerGrand Pappa"));
+		Save (p => {
+			p.bikeselection = "Custom Bike";
+			p.coins = 5000;
+		});
+		Open ("upgradeScreen");
+		Assert.True (Shown ("UpgradeScreenScript", "helpArrowPower"));
+		Assert.Equal ("COST 649", Text ("UpgradeScreenScript", "costStrengthText"));
 	}
 
 	[Fact]
@@ -143,6 +149,10 @@ public class MenuTests
 		UpgradeScreen.ClickDriveBonusVideo ();
 		Assert.Equal (100, PlayerPrefs.GetInt ("coins"));
 		Assert.True (UpgradeScreen.windowGetDriveBonus.activeSelf);
+		Assert.False (Shown ("UpgradeScreenScript", "driveBonus"));
+		SceneManager.LoadScene ("Menu");
+		Frames (2);
+		Open ("upgradeScreen");
 		Assert.False (Shown ("UpgradeScreenScript", "driveBonus"));
 	}
 
@@ -170,26 +180,31 @@ public class MenuTests
 	{
 		Scenes.Boot ();
 		Save (p => {
-			p.coins = 2000;
+			p.coins = 14000;
 			p.countDrive = 3;
 		});
 		Open ("bikeScreen");
-		Tap ("Retro Rider");
-		Tap ("Retro Rider");
+		Tap ("Custom Bike");
+		Tap ("Custom Bike");
 		BikeScreen.ClickUnlock ();
 		for (int ride = 0; ride < 2; ride++) {
-			Ride ("Alps", "Retro Rider");
+			Open ("bikeScreen");
+			BikeScreen.ClickNext ();
+			Ride ("Alps", "Custom Bike");
 			Crash ();
 			World.ClickMenu ();
 			Frames (2);
 		}
 		Assert.True (Shown ("UpgradeScreenScript", "windowSpecialOffer"));
-		Assert.Equal ("9,000", Text ("UpgradeScreenScript", "specialOfferCoinsText"));
+		Assert.Equal ("18,000", Text ("UpgradeScreenScript", "specialOfferCoinsText"));
 		Save (p => p.powerLevel = p.tiresLevel = p.energyLevel = p.strengthLevel = 4);
 		Open ("upgradeScreen");
 		Assert.True (Shown ("UpgradeScreenScript", "windowBuyRoadFighter"));
 		UpgradeScreen.BuyRoadFighter ();
 		Assert.True (Menu.bikeScreen.activeSelf);
+		BikeScreen.ClickNext ();
+		Assert.True (Menu.bikeScreen.activeSelf);
+		Assert.Equal ("Custom Bike", PlayerPrefs.GetString ("bikeselection"));
 	}
 
 	[Fact]
@@ -313,11 +328,20 @@ public class MenuTests
 	public void M14_MenuFrameTogglesSoundMusicLoginAndBadges ()
 	{
 		Scenes.Boot ();
+		Open ("coinStoreScreen");
+		Open ("bikeScreen");
 		Menu.ClickSoundOn ();
 		Assert.Equal (0, PlayerPrefs.GetInt ("sound"));
 		Assert.True (Menu.soundButtonOff.activeSelf);
 		BikeScreen.ClickUnlockCancel ();
 		Assert.False (SoundMenuManager.instance.clickSound.isPlaying);
+		Save (p => p.coins = 1800);
+		Open ("bikeScreen");
+		Tap ("Retro Rider");
+		Tap ("Retro Rider");
+		BikeScreen.ClickUnlock ();
+		Menu.ClickSoundOff ();
+		Assert.Equal (200, PlayerPrefs.GetInt ("coins"));
 		Menu.ClickMusicOff ();
 		Assert.True (SoundMenuManager.instance.menuMusic.isPlaying);
 		Menu.ClickMusicOn ();
@@ -385,6 +409,10 @@ public class MenuTests
 		Assert.True (apple.loginSuccessful);
 		apple.AddAchievement ("first_ride");
 		Assert.True (Logged ("AddAchievement(first_ride)"));
+		Menu.ClickLogOut ();
+		apple.AuthenticateUser ();
+		Prefs.Load ();
+		Assert.True (Prefs.loggedIn);
 	}
 
 	[Fact]
@@ -396,12 +424,16 @@ public class MenuTests
 		Tap ("Monster");
 		Tap ("Monster");
 		BikeScreen.ClickUnlock ();
-		Assert.True (Logged ("AddAchievement(monster_unlocked)"));
+		Assert.True (Logged ("ReportProgress monster_unlocked 100"));
+		Assert.Equal (100, ((UnityEngine.SocialPlatforms.LocalSocialPlatform)Social.Active).progress ["monster_unlocked"]);
 		Open ("stageScreen");
 		StageScreen.clickStage ("Rock");
 		StageScreen.clickStage ("Rock");
 		StageScreen.ClickUnlock ();
-		Assert.True (Logged ("AddAchievement(rock_unlocked)"));
+		Assert.True (Logged ("ReportProgress rock_unlocked 100"));
+		GooglePGames.Instance ().OnLogOut ();
+		iOsAchievements.instance.SendAchievement ("rock_unlocked");
+		Assert.True (Logged ("unsuccessful report achievement"));
 	}
 
 	[Fact]
@@ -459,6 +491,15 @@ public class MenuTests
 		UpgradeScreen.ClickBuySpecialOffer ();
 		Assert.True (Logged ("ProcessPurchase: PASS. Product: 'special_offer2'"));
 		Assert.Equal (18000, PlayerPrefs.GetInt ("coins"));
+		Save (p => {
+			p.specialOfferEnabled = 1;
+			p.specialOfferRideCount = 2;
+			p.specialOfferBike = "Road Fighter";
+		});
+		Open ("upgradeScreen");
+		UnityPurchasing.TestMarkPaid ("special_offer10");
+		UpgradeScreen.ClickBuySpecialOffer ();
+		Assert.Equal (178000, PlayerPrefs.GetInt ("coins"));
 		Purchaser store = Menu.coinStoreScreenScript.GetComponent<Purchaser> ();
 		store.buttonCoins1.text = "old";
 		Host.SetReachability (NetworkReachability.ReachableViaLocalAreaNetwork);
