@@ -116,6 +116,9 @@ public static class Program
 		case "show":
 			Show (words);
 			break;
+		case "days":
+			TimeServer.Days += int.Parse (words [0]);
+			break;
 		case "prefs":
 			foreach (var pref in Host.Prefs.OrderBy (p => p.Key, StringComparer.Ordinal))
 				Console.WriteLine (pref.Key + " = " + pref.Value);

@@ -14,7 +14,7 @@ public static class Scenes
 	public static readonly string[] Bikes = { "Grand Pappa", "Retro Rider", "Custom Bike", "Monster", "Street Racer", "Mini Moto", "Trial Bike", "Super Cross", "Quad Moto", "Super Sport", "Road Fighter" };
 
 	static readonly Dictionary<string, int> lengths = new Dictionary<string, int> {
-		{ "backgroundImages", 10 }, { "groundObjects", 6 }, { "skyObjects", 6 }, { "hatSprites", 13 },
+		{ "backgroundImages", 10 }, { "hatSprites", 13 },
 		{ "shirtBodySprites", 10 }, { "shirtUpperArmSprites", 10 }, { "shirtArmSprites", 10 }, { "pantsBodySprites", 10 },
 		{ "pantsThighSprites", 10 }, { "pantsLegSprites", 10 }, { "shoesSprites", 10 }
 	};
@@ -25,8 +25,18 @@ public static class Scenes
 		{ "damagePrefab", "Damage" }, { "wrenchPrefab", "Damage" }, { "goldPrefab", "Gold" }
 	};
 
+	// The stage decorations (deco1...) each stage loads; Rock, Mountain and Canyon load boxes too,
+	// Canyon the swing.
+	static readonly Dictionary<string, int> decorations = new Dictionary<string, int> {
+		{ "Alps", 3 }, { "Greece", 2 }, { "Western", 2 }, { "Island", 3 }, { "Winter", 2 }, { "Desert", 3 }, { "Rock", 4 }, { "Mountain", 4 }, { "Canyon", 4 }
+	};
+	static readonly string[] boxes = { "square1", "square2", "squareDynamic1", "rectangle1", "vertical1", "triangle1", "triangle2" };
+
+	// The wheels' material, one asset shared by the upgrade screen and the bikes' wheel colliders.
+	static PhysicsMaterial2D wheelMaterial;
+
 	// Starts the game on a platform as the engine does: the first scene runs a frame, then the
-	// menu loads.
+	// menu loads. The device is online.
 	public static void Boot (RuntimePlatform platform = RuntimePlatform.LinuxPlayer)
 	{
 		Host.Reset ();
@@ -36,11 +46,26 @@ public static class Scenes
 			if (!field.IsLiteral && !field.IsInitOnly && field.FieldType != typeof (string) && !field.DeclaringType.IsGenericTypeDefinition)
 				field.SetValue (null, field.FieldType.IsValueType ? Activator.CreateInstance (field.FieldType) : null);
 		Host.SetPlatform (platform);
+		Host.SetReachability (NetworkReachability.ReachableViaLocalAreaNetwork);
 		Host.RegisterScene ("Start", BuildStart);
 		Host.RegisterScene ("Menu", BuildMenu);
 		Host.RegisterScene ("GameRunning", BuildGameRunning);
+		wheelMaterial = new PhysicsMaterial2D { name = "wheelMaterial" };
 		foreach (string bike in Bikes)
 			Host.RegisterAsset ("Bikes/" + bike, BuildBike (bike));
+		foreach (var stage in decorations) {
+			IEnumerable<string> loads = Enumerable.Range (1, stage.Value).Select (i => "deco" + i);
+			if (stage.Value == 4)
+				loads = loads.Concat (boxes);
+			if (stage.Key == "Canyon")
+				loads = loads.Append ("swing");
+			foreach (string name in loads) {
+				GameObject prefab = Add<SpriteRenderer> (Host.Prefab (Obj (name))).gameObject;
+				if (boxes.Contains (name))
+					Box (prefab);
+				Host.RegisterAsset ("Stages/" + stage.Key + "/prefabs/" + name, prefab);
+			}
+		}
 		// Blank placeholders for the stages' ground and sky art.
 		foreach (string stage in new[] { "Alps", "Greece", "Western", "Island", "Winter", "Desert", "Rock", "Mountain", "Canyon", "Stone", "Upland" })
 			for (int i = 1; i <= 6; i++)
@@ -49,6 +74,13 @@ public static class Scenes
 		Host.Start ("Start");
 		SceneManager.LoadScene ("Menu");
 		Host.RunFrames (2);
+	}
+
+	// A box prefab carries a collider and DetectCollision, as the terrain collider does.
+	static void Box (GameObject prefab)
+	{
+		Add<Collider2D> (prefab);
+		Add<DetectCollision> (prefab);
 	}
 
 	public static GameObject Obj (string name, GameObject parent = null, bool active = true)
@@ -77,11 +109,15 @@ public static class Scenes
 			GameObject prefab = Host.Prefab (Obj (name));
 			prefab.tag = tags.GetValueOrDefault (name, "Untagged");
 			Add<SpriteRenderer> (prefab);
-			Add<Collider2D> (prefab, c => c.isTrigger = tags.ContainsKey (name));
+			if (name.StartsWith ("box") || name.StartsWith ("triangle"))
+				Box (prefab);
+			else
+				Add<Collider2D> (prefab, c => c.isTrigger = tags.ContainsKey (name));
 			return prefab;
 		}
 		if (type == typeof (GameObject)) {
-			GameObject go = Obj (name, owner);
+			// Windows start closed, as the scenes hold them.
+			GameObject go = Obj (name, owner, !name.ToLowerInvariant ().Contains ("window"));
 			Add<Image> (go);
 			return go;
 		}
@@ -147,8 +183,9 @@ public static class Scenes
 		Add<Purchaser> (menu.bikeScreenScript);
 		menu.upgradeScreenScript = Obj ("UpgradeScreenScript", menu.upgradeScreen);
 		UpgradeScreenScript upgradeScreen = Add<UpgradeScreenScript> (menu.upgradeScreenScript);
-		upgradeScreen.windowGetDailyBonus = Obj ("windowGetDailyBonus", menu.upgradeScreenScript);
-		upgradeScreen.windowGetDriveBonus = Obj ("windowGetDriveBonus", menu.upgradeScreenScript);
+		upgradeScreen.windowGetDailyBonus = Obj ("windowGetDailyBonus", menu.upgradeScreenScript, false);
+		upgradeScreen.windowGetDriveBonus = Obj ("windowGetDriveBonus", menu.upgradeScreenScript, false);
+		upgradeScreen.wheelMaterial = wheelMaterial;
 		Label ("GetCoinsText", upgradeScreen.windowGetDailyBonus, string.Empty);
 		Label ("GetCoinsText", upgradeScreen.windowGetDriveBonus, string.Empty);
 		Add<Purchaser> (menu.upgradeScreenScript);
@@ -163,7 +200,7 @@ public static class Scenes
 		menu.clothesScreenScript = Obj ("ClothesScreenScript", menu.clothesScreen);
 		Add<ClothesScreenScript> (menu.clothesScreenScript);
 
-		menu.windowLoginGoogle = Obj ("windowLoginGoogle", controller);
+		menu.windowLoginGoogle = Obj ("windowLoginGoogle", controller, false);
 		Add<Button> (Obj ("ButtonLogin", menu.windowLoginGoogle));
 		Add<Button> (Obj ("ButtonLogout", menu.windowLoginGoogle));
 		Label ("TextNotLoggedIn", menu.windowLoginGoogle, string.Empty);
@@ -231,9 +268,20 @@ public static class Scenes
 
 		GameObject camera = Obj ("Main Camera");
 		Camera mainCamera = Add<Camera> (camera);
-		Add<MoveCamera> (camera, m => m.worldController = controller);
-		Add<BackGround> (camera, b => b.mainCamera = mainCamera);
+		MoveCamera move = Add<MoveCamera> (camera, m => m.worldController = controller);
+		move.backGround = Obj ("backGround");
+		Add<BackGround> (camera, b => { b.mainCamera = mainCamera; b.ground = move.backGround; });
+		// The scrolling tiles are the ones GroundSelect gives the stage's art.
 		GroundSelect groundSelect = Add<GroundSelect> (Obj ("GroundSelect"));
+		groundSelect.groundObjects = new GameObject[6];
+		groundSelect.skyObjects = new GameObject[6];
+		for (int i = 0; i < 6; i++)
+			foreach (string art in new[] { "ground", "sky" }) {
+				GameObject tile = Obj (art + (i + 1), move.backGround);
+				Add<SpriteRenderer> (tile);
+				typeof (MoveCamera).GetField (art + (i + 1)).SetValue (move, tile);
+				(art == "ground" ? groundSelect.groundObjects : groundSelect.skyObjects) [i] = tile;
+			}
 		Add<SelectClothesScript> (Obj ("SelectClothesScript"));
 		Add<GooglePGames> (Obj ("GooglePGames"));
 		Add<AppleGameCenter> (Obj ("AppleGameCenter"));
@@ -241,8 +289,6 @@ public static class Scenes
 		Add<DrawMesh> (Add<MeshFilter> (Obj ("DrawMesh")).gameObject, d => { d.width = 40; d.height = 20; });
 		Add<DrawMeshDev> (Add<MeshFilter> (Obj ("DrawMeshDev")).gameObject);
 		Wire ();
-		foreach (GameObject tile in groundSelect.groundObjects.Concat (groundSelect.skyObjects))
-			Add<SpriteRenderer> (tile);
 	}
 
 	// A bike prefab: its parts carry the names and tags the ride's code looks up.
@@ -256,8 +302,12 @@ public static class Scenes
 		Add<WheelJoint2D> (trunk);
 		Add<DetectDamage> (trunk);
 		Add<CoinDetector> (trunk);
-		Add<Rigidbody2D> (Obj ("frontwheel", bike)).tag = "Frontwheel";
-		Add<Rigidbody2D> (Obj ("rearwheel", bike)).tag = "Rearwheel";
+		foreach (string wheel in new[] { "Frontwheel", "Rearwheel" }) {
+			GameObject go = Obj (wheel.ToLowerInvariant (), bike);
+			go.tag = wheel;
+			Add<Rigidbody2D> (go);
+			Add<Collider2D> (go, c => c.sharedMaterial = wheelMaterial);
+		}
 		Obj ("head", trunk).tag = "Head";
 		foreach (string part in new[] { "shirtBody", "shirtUpperArm", "shirtArm", "pantsBody", "pantsThigh", "pantsLeg", "shoes", "hat" })
 			Add<SpriteRenderer> (Obj (part, trunk));

@@ -978,6 +978,7 @@ public class UpgradeScreenScript : MonoBehaviour
 		{
 			VideoSuccess("dailyBonus");
 			dailyBonusActive = 0;
+			SaveSettings ();
 		}
 		else if (platform != 0 && FyberManager.Instance().HasRewardedVideo())
 		{

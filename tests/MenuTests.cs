@@ -119,6 +119,10 @@ public class MenuTests
 		Assert.Equal (951, PlayerPrefs.GetInt ("coins"));
 		Assert.Equal (14, ((RectTransform)UpgradeScreen.tiresBar.transform).sizeDelta.x);
 		Assert.Equal (0.169f, UpgradeScreen.wheelMaterial.friction, 4);
+		Ride ();
+		Assert.Equal (0.169f, GameObject.Find ("rearwheel").GetComponent<Collider2D> ().sharedMaterial.friction, 4);
+		World.ClickMenu ();
+		Frames (2);
 		Save (p => p.coins = 10);
 		Open ("upgradeScreen");
 		UpgradeScreen.ClickSelectUpgrade ("Power");
@@ -157,6 +161,31 @@ public class MenuTests
 	}
 
 	[Fact]
+	public void M6_TheDailyBonusIsOfferedOnceOnANewDay ()
+	{
+		Scenes.Boot ();
+		Frames (1);
+		Open ("upgradeScreen");
+		foreach (string window in new[] { "windowDailyBonusNotAvailable", "windowMeterBonusNotAvailable", "windowGetDriveBonus" })
+			Assert.False (Shown ("UpgradeScreenScript", window));
+		Ride ();
+		Crash ();
+		World.ClickMenu ();
+		Frames (2);
+		Assert.False (Shown ("UpgradeScreenScript", "dailyBonus"));
+		TimeServer.Days = 1;
+		// Leaving a ride unfinished opens the menu on the bike screen, which asks the time.
+		for (int day = 0; day < 2; day++) {
+			Ride ();
+			World.ClickMenu ();
+			Frames (3);
+			Open ("upgradeScreen");
+			Assert.Equal (day == 0, Shown ("UpgradeScreenScript", "dailyBonus"));
+			UpgradeScreen.ClickDailyBonusVideo ();
+		}
+	}
+
+	[Fact]
 	public void M7_FreeUpgradeIsOfferedEveryTenthRide ()
 	{
 		Scenes.Boot ();
@@ -165,7 +194,7 @@ public class MenuTests
 			p.fromGameScreen = 1;
 		});
 		SceneManager.LoadScene ("Menu");
-		Frames (2);
+		Frames (1);
 		Assert.True (Menu.upgradeScreen.activeSelf);
 		Assert.Equal ("FREE!", Text ("UpgradeScreenScript", "costPowerText"));
 		UpgradeScreen.ClickSelectUpgrade ("Power");

@@ -74,6 +74,14 @@ public class RideTests
 		Frames (10);
 		Assert.Empty (Clones ("coin1Prefab"));
 		Assert.Single (Clones ("goldPrefab"));
+		Trunk.transform.position = new Vector3 (900, 370);
+		Frames (20);
+		Assert.Single (Clones ("deco3"));
+		Ride ("Canyon");
+		Trunk.transform.position = new Vector3 (1000, 1491);
+		Frames (30);
+		Assert.Equal (2, Clones ("square1") [0].transform.localScale.x, 3);
+		Assert.Single (Clones ("swing"));
 	}
 
 	[Fact]
@@ -118,7 +126,8 @@ public class RideTests
 		Assert.InRange (camera.transform.position.x - Trunk.transform.position.x, 5.5f, 8);
 		MoveCamera move = Find<MoveCamera> ("Main Camera");
 		Assert.Equal (-11 - Trunk.transform.position.x / 4 * 0.12f, move.ground1.transform.localPosition.x, 1);
-		Assert.Equal (camera.transform.position.x, Find<BackGround> ("Main Camera").ground.transform.position.x);
+		Assert.Equal (camera.transform.position.x, move.backGround.transform.position.x);
+		Assert.Equal ("Alps ground1", move.ground1.GetComponent<SpriteRenderer> ().sprite.name);
 		Trunk.GetComponent<Rigidbody2D> ().velocity = new Vector2 ();
 		GameObject.Find ("shirtBody").transform.position = Trunk.transform.position + new Vector3 (-10, 0);
 		Crash ();
@@ -179,6 +188,10 @@ public class RideTests
 		Touch ("trunk", "terrainCollider1", 10, 0);
 		Frames (1);
 		Assert.True (World.strengthOut);
+		Assert.True (World.playerCrashed);
+		Ride ("Stone");
+		Host.Touch (Clones ("boxStonePrefab") [0], GameObject.Find ("head"), new Vector2 ());
+		Frames (1);
 		Assert.True (World.playerCrashed);
 	}
 

@@ -1,13 +1,11 @@
 // Stand-in for the Unity engine (UnityEngine): maths, time, input, application, saved prefs,
-// resources, JSON and web requests, with the members the game calls.
+// resources, JSON and web requests (see WWW), with the members the game calls.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Net.Http;
 using System.Text.Json;
-using System.Threading.Tasks;
 
 namespace UnityEngine
 {
@@ -219,17 +217,19 @@ namespace UnityEngine
 		public static T FromJson<T> (string json) => JsonSerializer.Deserialize<T> (json, new JsonSerializerOptions { IncludeFields = true });
 	}
 
+	// Serves the time server's stand-in in-process; there is no network for any other address.
 	public class WWW
 	{
-		readonly Task<string> request;
-
 		public WWW (string url)
 		{
-			request = new HttpClient ().GetStringAsync (url);
+			if (url == TimeServer.Address)
+				text = TimeServer.Answer ();
+			else
+				error = "Cannot resolve destination host";
 		}
 
-		public bool isDone => request.IsCompleted;
-		public string text => request.IsCompletedSuccessfully ? request.Result : string.Empty;
-		public string error => request.IsFaulted ? request.Exception.InnerException.Message : null;
+		public bool isDone => true;
+		public string text { get; } = string.Empty;
+		public string error { get; }
 	}
 }

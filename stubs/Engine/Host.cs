@@ -45,6 +45,8 @@ namespace UnityEngine
 		{
 			for (int i = 0; i < count && !QuitRequested; i++)
 				Engine.Step ();
+			// The next frame's input comes after its Starts.
+			Engine.Starts ();
 		}
 
 		public static void Hold (KeyCode key)
