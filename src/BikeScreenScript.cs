@@ -626,6 +626,7 @@ public class BikeScreenScript : MonoBehaviour {
 	public void BuyRoadFighter(){
 		bikeselection = "Road Fighter";
 		SetBikeInfo ();
+		bikeNameText.text = bikeselection;
 
 		#if UNITY_IOS || UNITY_ANDROID
 		iapPurchaser.BuyProductID("road_fighter");

@@ -231,6 +231,7 @@ public class MenuTests
 		Assert.True (Shown ("UpgradeScreenScript", "windowBuyRoadFighter"));
 		UpgradeScreen.BuyRoadFighter ();
 		Assert.True (Menu.bikeScreen.activeSelf);
+		Assert.Equal ("Road Fighter", Text ("BikeScreenScript", "bikeNameText"));
 		BikeScreen.ClickNext ();
 		Assert.True (Menu.bikeScreen.activeSelf);
 		Assert.Equal ("Custom Bike", PlayerPrefs.GetString ("bikeselection"));
