@@ -9,6 +9,7 @@ public class AppsFlyerInit : MonoBehaviour {
 			DontDestroyOnLoad (gameObject);
 		} else {
 			Destroy (gameObject);
+			return;
 		}
 		AppsFlyer.setIsDebug (true);
 		AppsFlyer.init ("YOUR_APPSFLYER_DEV_KEY");

@@ -416,9 +416,8 @@ public class BikeControls : MonoBehaviour {
     public void gasButtonUp()
     {
 
-			// Releasing either button clears uiButtonsUsed, even if the other button is still
-			// held.
-			uiButtonsUsed = false;
+			// Releasing one button keeps uiButtonsUsed while the other button is still held.
+			uiButtonsUsed = brakeButtonDownBool;
 			gasButtonDownBool = false;
 
 			buttonGas.transform.Rotate (-35f, 0f, 0f);
@@ -449,7 +448,7 @@ public class BikeControls : MonoBehaviour {
     //this is triggered when the brake button has been released
     public void brakeButtonUp()
     {
-        uiButtonsUsed = false;
+        uiButtonsUsed = gasButtonDownBool;
         brakeButtonDownBool = false;
 
         buttonBrake.transform.Rotate(-35f, 0f, 0f);

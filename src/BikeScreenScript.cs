@@ -199,7 +199,7 @@ public class BikeScreenScript : MonoBehaviour {
 			}
 			else 
 			{
-				sec = int.Parse(www.text);
+				int.TryParse(www.text, out sec);
 			}
 			
 			DateTime epochStart = new System.DateTime(1970, 1, 1, 0, 0, 0, System.DateTimeKind.Utc);
@@ -235,7 +235,7 @@ public class BikeScreenScript : MonoBehaviour {
 		scrollContent.GetComponent<RectTransform> ().sizeDelta = new Vector2 (170 * count, 237);
 	}
 
-	void FixedUpdate () {
+	void Update () {
 
 		if( Input.GetKeyUp (KeyCode.Escape )){
 			exitWindow.SetActive(true);

@@ -66,6 +66,7 @@ public class CoinDetector : MonoBehaviour {
 			originalScale = tempGameObject.transform.localScale.x;
 			
 			effect = true;
+			effectTime = 0;
 		}
 
 	}

@@ -60,7 +60,7 @@ public class CoinStoreScreenScript : MonoBehaviour {
         purchaser.GetMultiplierPrices();
     }
 	
-	void FixedUpdate () {
+	void Update () {
         // Escape is also the Android back key.
         if (Input.GetKeyUp(KeyCode.Escape))
         {

@@ -85,7 +85,7 @@ public class CreateSpecialStage : MonoBehaviour {
 		}
 		boxArray = new float[boxes.Length];
 		for(int i=0;i<boxes.Length;i++) {
-			boxArray[i] = float.Parse(boxes[i]);		
+			boxArray[i] = float.Parse(boxes[i], System.Globalization.CultureInfo.InvariantCulture);		
 		}
 	}
 	

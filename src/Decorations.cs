@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.IO;
 using System;
+using System.Globalization;
 using UnityEngine.UI;
 
 /// <summary>
@@ -224,9 +225,9 @@ public class Decorations : MonoBehaviour {
 				s++;
 				if(s<=2) { //tason arvon skaalaus
 					// A file x of 400 becomes a world x of 200.
-					decorationList.Add(float.Parse(txtTemp[i])*0.5f);
+					decorationList.Add(float.Parse(txtTemp[i], CultureInfo.InvariantCulture)*0.5f);
 				} else {
-					decorationList.Add(float.Parse(txtTemp[i]));
+					decorationList.Add(float.Parse(txtTemp[i], CultureInfo.InvariantCulture));
 				}
 				if(s==5) s=0;
 			}//for
@@ -259,9 +260,8 @@ public class Decorations : MonoBehaviour {
 			isItem = false;
 
 			// The add index only ever grows, so records must be sorted by ascending x. At most one
-			// record is placed per active step. Reading past the last record throws, because there
-			// is no check against the list length.
-			if((float)decorationList[optimizeIndexAdd]<(bikePosX+200)) {
+			// record is placed per active step, until the last record has been placed.
+			if(optimizeIndexAdd < decorationList.Count && (float)decorationList[optimizeIndexAdd]<(bikePosX+200)) {
 				for(int p = 0; p < decorationTempPrefabArray.Length; p++){
 					// Type codes from 0 up to the deco array length minus one pick a stage
 					// decoration. The float code is compared with the int index.
@@ -446,7 +446,7 @@ public class Decorations : MonoBehaviour {
 			
 			// Removal follows the same sorted order as adding, 150 units behind the rider. Destroy
 			// on a slot that was never filled is harmless.
-			if((float)decorationList[optimizeIndexRemove] < (bikePosX-150)) {
+			if(optimizeIndexRemove < decorationList.Count && (float)decorationList[optimizeIndexRemove] < (bikePosX-150)) {
 				Destroy (go [optimizeIndexRemove]);
 				optimizeIndexRemove+=5;
 			}//if decoList

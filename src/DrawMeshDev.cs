@@ -32,10 +32,10 @@ public class DrawMeshDev : MonoBehaviour {
 			new Vector2(1, 0)
 		};
 		
-		// Classic quad triangulation
+		// Clockwise as seen from the camera, so both triangles face it
 		newTriangles = new int[6] {
-			0, 1, 2,
-			0, 2, 3
+			0, 2, 1,
+			0, 3, 2
 		};
 		mesh.uv = newUV;
 		mesh.triangles = newTriangles;

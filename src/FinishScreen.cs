@@ -141,12 +141,12 @@ public class FinishScreen : MonoBehaviour
         yourWheelieMeters.text = System.Math.Round(worldController.allWheelieMeters, 1) + "m";
         // Share of the distance ridden on one wheel. For example, 30 m of wheelie over 120 m gives
         // 25%.
-        yourWheeliePercent.text = System.Math.Round((worldController.allWheelieMeters / worldController.GetComponent<WorldController>().maxMeters) * 100, 1) + "%";
+        yourWheeliePercent.text = (worldController.maxMeters > 0 ? System.Math.Round((worldController.allWheelieMeters / worldController.GetComponent<WorldController>().maxMeters) * 100, 1) : 0) + "%";
         yourCoinsAmount.text = "+" + worldController.tempCoins;
 
         // seconds holds the total, so the whole minutes are taken off. For example, minutes 2 and
         // seconds 135.7 show as "2:15".
-        timeText.text = "" + worldController.GetComponent<WorldController>().minutes + ":" + ((int)(worldController.GetComponent<WorldController>().seconds - (worldController.GetComponent<WorldController>().minutes * 60)));
+        timeText.text = "" + worldController.GetComponent<WorldController>().minutes + ":" + ((int)(worldController.GetComponent<WorldController>().seconds - (worldController.GetComponent<WorldController>().minutes * 60))).ToString("00");
 
 
         // Reads the stored record without writing it. If this run's distance were stored first,
@@ -292,9 +292,9 @@ public class FinishScreen : MonoBehaviour
 
     /// <summary>
     /// Timed reveal. Each element fades in from its start time with alpha = time - start, so it is
-    /// fully visible one second later. Order: distance at 0.1 to 0.2 s, grey stars at 0.4 s, earned
-    /// stars at 0.6 to 1.8 s, the best-record notice and goal rows at 1.9 to 2.2 s, coins at 2.0 to
-    /// 2.1 s, and the button at 2.4 s.
+    /// fully visible one second later. Order: distance and wheelie at 0.1 to 0.2 s, grey stars at
+    /// 0.4 s, earned stars at 0.6 to 1.8 s, the best-record notice and goal rows at 1.9 to 2.2 s,
+    /// coins at 2.0 to 2.1 s, and the button at 2.4 s.
     /// </summary>
     private void FixedUpdate()
     {
@@ -310,11 +310,14 @@ public class FinishScreen : MonoBehaviour
             if (time > effectTime)
             {
                 yourDistanceHeader.color = new Color(1f, 1f, 1f, time - effectTime);
+                yourWheelieHeader.color = new Color(1f, 1f, 1f, time - effectTime);
             }
             effectTime = 0.2f;
             if (time > effectTime)
             {
                 yourDistanceMeters.color = new Color(1f, 1f, 1f, time - effectTime);
+                yourWheelieMeters.color = new Color(1f, 1f, 1f, time - effectTime);
+                yourWheeliePercent.color = new Color(1f, 1f, 1f, time - effectTime);
             }
 
             effectTime = 0.4f;

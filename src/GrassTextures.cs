@@ -47,9 +47,9 @@ public class GrassTextures : MonoBehaviour {
 		} else if (stageselection.Equals(PlayerPrefsManager.instance.stageName[5])) {
 			meshRenderer.material.mainTexture = textureStage6;
 		} else if (stageselection.Equals(PlayerPrefsManager.instance.stageName[7])) {
-			meshRenderer.material.mainTexture = textureStage7;
-		} else if (stageselection.Equals(PlayerPrefsManager.instance.stageName[6])) {
 			meshRenderer.material.mainTexture = textureStage8;
+		} else if (stageselection.Equals(PlayerPrefsManager.instance.stageName[6])) {
+			meshRenderer.material.mainTexture = textureStage7;
 		} else if (stageselection.Equals(PlayerPrefsManager.instance.stageName[8])) {
 			meshRenderer.material.mainTexture = textureStage9;
 		} else { 

@@ -27,7 +27,7 @@ public class LoadTerrainTxt {
 
 
 		for (int i = 0; i < levels.Length; i++) {
-			terrain [i] = float.Parse (levels [i])*1.0f;
+			terrain [i] = float.Parse (levels [i], System.Globalization.CultureInfo.InvariantCulture)*1.0f;
 		}
 		return terrain;
 	}

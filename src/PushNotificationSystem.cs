@@ -35,7 +35,8 @@ public class PushNotificationSystem : MonoBehaviour
         //Third notification: Third push after 7 days
         SendPushNotification("Third", LocalizationManager.instance.GetLocalizedValue("Keep your wheel up and show everybody your skills!"), 7);
 
-        SaveDateTime();
+        if (!PlayerPrefs.HasKey("sysString"))
+            SaveDateTime();
     }
 
     // Update is called once per frame

@@ -67,8 +67,8 @@ public class SocialController : MonoBehaviour {
 		if (status.opponents.Length > 1) {
 			Debug.Log ("Challenge!: " + status.opponents [0].user.username + " vs. " + status.opponents [1].user.username);
 			// Drops the last four characters of the second opponent's username for display; a name
-			// shorter than four characters would throw.
-			opponentName = status.opponents [1].user.username.Substring (0, status.opponents [1].user.username.Length - 4);
+			// shorter than four characters shows empty.
+			opponentName = status.opponents [1].user.username.Substring (0, System.Math.Max (0, status.opponents [1].user.username.Length - 4));
 			ChallengeScore bestTry = status.opponents [1].bestTry;
 			if (bestTry != null) {
 				// The challenge starts even if loading fails, only without a ghost.

@@ -214,7 +214,7 @@ public class StageScreenScript : MonoBehaviour {
 	/// The escape key, which is the Android back button, is polled here and returns to the upgrade
 	/// screen.
 	/// </summary>
-	private void FixedUpdate ()
+	private void Update ()
 	{
 		if (Input.GetKeyUp ("escape"))
 			menuController.GetComponent<MenuController> ().OpenScreen ("upgradeScreen");
@@ -448,7 +448,7 @@ public class StageScreenScript : MonoBehaviour {
 		} else {
 			fadingBg.sprite = backgroundImages [0];
 		}
-		// Alpha starts at 0 and FixedUpdate raises it.
+		// Alpha starts at 0 and Update raises it.
 		fadingBg.color = new Color (1f, 1f, 1f, 0f);
 		backgroundFading = true;
 		fadingTime = 0f;

@@ -61,11 +61,11 @@ public class TerrainTextures : MonoBehaviour {
         }
         else if (stageselection.Equals(PlayerPrefsManager.instance.stageName[7]))
         {
-            meshRenderer.material.mainTexture = textureStage7;
+            meshRenderer.material.mainTexture = textureStage8;
         }
         else if (stageselection.Equals(PlayerPrefsManager.instance.stageName[6]))
         {
-            meshRenderer.material.mainTexture = textureStage8;
+            meshRenderer.material.mainTexture = textureStage7;
         }
         else if (stageselection.Equals(PlayerPrefsManager.instance.stageName[8]))
         {

@@ -316,7 +316,7 @@ public class UpgradeScreenScript : MonoBehaviour
 		FlurryManager.fromGameToMainMenu = false;
 	}
 		
-	void FixedUpdate()
+	void Update()
 	{
 		//Key escape on mobiles
 		if (Input.GetKeyUp("escape"))
@@ -988,6 +988,7 @@ public class UpgradeScreenScript : MonoBehaviour
 		}else{
 			
 			windowDailyBonusNotAvailable.SetActive(true);
+			dailyBonus.SetActive(true);
 			dailyBonusActive = 1;
 		}
 	}
@@ -1069,20 +1070,14 @@ public class UpgradeScreenScript : MonoBehaviour
 		if (platform == 0)
 		{
 			driveBonusCoinsTemp = driveBonusCoins;
-			VideoSuccess("meterBonus");
 			windowGetDriveBonus.transform.Find("GetCoinsText").GetComponent<Text>().text = LocalizationManager.instance.GetLocalizedValue("You got")+" "+driveBonusCoins+" "+LocalizationManager.instance.GetLocalizedValue("coins")+"!";
-			driveMetersGoal = LotMeterBonus();
-			bonusMeters = 0;
-			EnableMeterBonus(false);
+			VideoSuccess("meterBonus");
 			SaveSettings ();
 		}
 		else if (platform != 0 && FyberManager.Instance().HasRewardedVideo())
 		{
 			windowGetDriveBonus.transform.Find("GetCoinsText").GetComponent<Text>().text = LocalizationManager.instance.GetLocalizedValue("You got")+" "+driveBonusCoins+" "+LocalizationManager.instance.GetLocalizedValue("coins")+"!";
 			driveBonusCoinsTemp = driveBonusCoins;
-			driveMetersGoal = LotMeterBonus();
-			bonusMeters = 0;
-			EnableMeterBonus(false);
 			FyberManager.Instance().videoProduct = "meterBonus";
 			FyberManager.Instance().ShowVideo();
 		}else{
@@ -1099,6 +1094,10 @@ public class UpgradeScreenScript : MonoBehaviour
 			FyberManager.Instance().text.text = "METER SUC";
 			coins += driveBonusCoinsTemp;
 			coinsText.text = coins.ToString("n0");
+			// The meters and the goal start over only once the bonus is given.
+			driveMetersGoal = LotMeterBonus();
+			bonusMeters = 0;
+			EnableMeterBonus(false);
 			SaveSettings();
 			windowGetDriveBonus.SetActive(true);
 		}else if (videoProduct == "dailyBonus")

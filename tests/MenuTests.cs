@@ -555,7 +555,7 @@ public class MenuTests
 		Assert.True (Prefs.heyplayChallenge);
 		Assert.Equal ("Greece", Prefs.stageselection);
 		Assert.True (GhostPlayerFeature.GhostManager.recording.isRecording);
-		Challenges.onChallengeStarted.Invoke (Challenge ("Western", "Other#0001"));
+		Challenges.onChallengeStarted.Invoke (Challenge ("Western", "Al"));
 		Frames (1);
 		Assert.Equal ("Western", Prefs.stageselection);
 		Assert.Equal ("GameRunning", Host.ActiveScene);

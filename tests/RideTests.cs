@@ -34,6 +34,9 @@ public class RideTests
 		Assert.NotNull (GameObject.Find ("terrainCollider5"));
 		Assert.Null (GameObject.Find ("terrainCollider6"));
 		Assert.Null (GameObject.Find ("CreateSpecialStage"));
+		Ride ("Rock");
+		Assert.Same (Find<TerrainTextures> ("terrainTextures1").textureStage7, Find<MeshRenderer> ("terrainTextures1").material.mainTexture);
+		Assert.Same (Find<GrassTextures> ("grassTextures1").textureStage7, Find<MeshRenderer> ("grassTextures1").material.mainTexture);
 		Ride ("Stone");
 		Assert.Equal (new Vector3 (82.6f, 182.5f), GameObject.Find ("Grand Pappa(Clone)").transform.position);
 		Assert.Null (GameObject.Find ("stageObjects"));
@@ -52,12 +55,19 @@ public class RideTests
 		Assert.Equal (16000, Find<MeshFilter> ("terrainTextures1").mesh.vertices.Length);
 		Assert.Equal (24000, Find<MeshFilter> ("grassTextures1").mesh.triangles.Length);
 		Assert.Equal (new Vector3 (20, 20, 0), Find<MeshFilter> ("DrawMesh").mesh.vertices [3]);
-		Assert.Equal (new Vector3 (100, 100, 0), Find<MeshFilter> ("DrawMeshDev").mesh.vertices [2]);
+		Mesh dev = Find<MeshFilter> ("DrawMeshDev").mesh;
+		Assert.Equal (new Vector3 (100, 100, 0), dev.vertices [2]);
+		for (int t = 0; t < 6; t += 3) {
+			Vector3 a = dev.vertices [dev.triangles [t + 1]] - dev.vertices [dev.triangles [t]], b = dev.vertices [dev.triangles [t + 2]] - dev.vertices [dev.triangles [t]];
+			Assert.True (a.x * b.y - a.y * b.x < 0);       // clockwise to the camera: a front face
+		}
+		System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo ("de-DE");
 		Ride ("Upland");
 		Assert.Equal (2000, Host.Objects.Count (g => g.name.EndsWith ("Prefab(Clone)")));
 		Assert.Equal (new Vector3 (55, 200), Clones ("triangleWoodPrefab") [0].transform.position);
 		Assert.Equal (1f, Clones ("boxWoodPrefab") [0].transform.localScale.x);
 		Assert.Single (Clones ("energyPrefab"));
+		System.Globalization.CultureInfo.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
 	}
 
 	[Fact]
@@ -82,6 +92,9 @@ public class RideTests
 		Frames (30);
 		Assert.Equal (2, Clones ("square1") [0].transform.localScale.x, 3);
 		Assert.Single (Clones ("swing"));
+		Trunk.transform.position = new Vector3 (1000200, 1491);     // past the last record
+		Frames (30);
+		Assert.Empty (Clones ("swing"));
 	}
 
 	[Fact]

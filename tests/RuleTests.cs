@@ -165,9 +165,11 @@ public class RuleTests
 		FinishScreen finish = World.finishScreen.GetComponent<FinishScreen> ();
 		Frames (8);
 		Assert.InRange (finish.yourDistanceHeader.color.a, 0.04f, 0.1f);
+		Assert.InRange (finish.yourWheelieHeader.color.a, 0.04f, 0.1f);
 		Assert.Equal (0, finish.yourDistanceMeters.color.a);
 		Assert.False (finish.star1.activeSelf);
 		Frames (30);
+		Assert.True (finish.yourWheelieMeters.color.a > 0 && finish.yourWheeliePercent.color.a > 0);
 		Assert.True (finish.star1.activeSelf);
 		Assert.InRange (finish.star1.transform.localScale.x, 2.2f, 2.5f);
 		Assert.False (finish.star2.activeSelf);
