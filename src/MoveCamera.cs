@@ -61,9 +61,9 @@ public class MoveCamera : MonoBehaviour {
 		zoomCameraFromKeys = false;
 		moveSpeed = 200f;
  
-		trunkPosXOffset = (float)8f;
+		trunkPosXOffset = 8f;
  
-		yBikeOffset = (float)1f;
+		yBikeOffset = 1f;
  
 		// Must run before the bike and stage checks below, because bikeselection and
 		// stageselection are only set by LoadSettings.
@@ -71,7 +71,7 @@ public class MoveCamera : MonoBehaviour {
  
 		// For the Monster the camera frames one unit below the trunk instead of one above.
 		if (bikeselection.Equals ("Monster")) {
-			yBikeOffset = (float)(-1f);
+			yBikeOffset = -1f;
 		}
 		SetStageYoffSet ();
  
@@ -88,27 +88,27 @@ public class MoveCamera : MonoBehaviour {
 	/// </summary>
 	private void  SetStageYoffSet () {
 		if (stageselection.Equals (PlayerPrefsManager.instance.stageName [0])) {
-			yOffSet = (float)1 - (float)(0);
+			yOffSet = 1f;
 		} else if (stageselection.Equals (PlayerPrefsManager.instance.stageName [1])) {
-			yOffSet = (float)1 - (float)(0);
+			yOffSet = 1f;
 		} else if (stageselection.Equals (PlayerPrefsManager.instance.stageName [2])) {
-			yOffSet = (float)0 - (float)(0);
+			yOffSet = 0f;
 		} else if (stageselection.Equals (PlayerPrefsManager.instance.stageName [3])) {
-			yOffSet = (float)3 - (float)(0);
+			yOffSet = 3f;
 		} else if (stageselection.Equals (PlayerPrefsManager.instance.stageName [4])) {
-			yOffSet = (float)(-3) - (float)(0);
+			yOffSet = -3f;
 		} else if (stageselection.Equals (PlayerPrefsManager.instance.stageName [5])) {
-			yOffSet = (float)1 - (float)(0);
+			yOffSet = 1f;
 		} else if (stageselection.Equals (PlayerPrefsManager.instance.stageName [6])) {
-			yOffSet = (float)(-1) - (float)(0);
+			yOffSet = -1f;
 		} else if (stageselection.Equals (PlayerPrefsManager.instance.stageName [7])) {
-			yOffSet = (float)(-1) - (float)(0);
+			yOffSet = -1f;
 		} else if (stageselection.Equals (PlayerPrefsManager.instance.stageName [8])) {
-			yOffSet = (float)(-1) - (float)(0);
+			yOffSet = -1f;
 		} else if (PlayerPrefsManager.instance.stageName.Length > 9 && stageselection.Equals (PlayerPrefsManager.instance.stageName [9])) {
-			yOffSet = (float)(-1) - (float)(0);
+			yOffSet = -1f;
 		} else {
-			yOffSet = (float)1 - (float)(0);
+			yOffSet = 1f;
 		}
 	}
  
@@ -128,7 +128,7 @@ public class MoveCamera : MonoBehaviour {
 			if (worldController.GetComponent<WorldController>().playerCrashed == false) {
 				// While riding, the camera sits trunkPosXOffset ahead of the trunk and yBikeOffset
 				// above it.
-				mainCamera.transform.position = new Vector3 ((float)trunkPos.x + (float)trunkPosXOffset, (float)trunkPos.y + (float)yBikeOffset, trunkPos.z - cameraDistOffset);
+				mainCamera.transform.position = new Vector3 (trunkPos.x + trunkPosXOffset, trunkPos.y + yBikeOffset, trunkPos.z - cameraDistOffset);
  
 				driverPosX = trunkPos.x;
 				driverPosY = trunkPos.y;
@@ -136,10 +136,10 @@ public class MoveCamera : MonoBehaviour {
 				// After a crash the target blends from trunk to driver. lerpTime starts at 0, so
 				// the first crashed frame still frames the trunk. The height offset is a fixed 1
 				// here, not yBikeOffset.
-				mainCamera.transform.position = new Vector3 (Mathf.Lerp ((float)trunkPos.x, (float)driverPos.x, lerpTime) + (float)trunkPosXOffset, Mathf.Lerp ((float)trunkPos.y, (float)driverPos.y, lerpTime) + (float)1, trunkPos.z - cameraDistOffset);
+				mainCamera.transform.position = new Vector3 (Mathf.Lerp (trunkPos.x, driverPos.x, lerpTime) + trunkPosXOffset, Mathf.Lerp (trunkPos.y, driverPos.y, lerpTime) + 1f, trunkPos.z - cameraDistOffset);
 				// Eases towards 1.1, so steps shrink near the end but still pass 1, where it is
 				// clamped. From 0 with deltaTime 0.02 the first step is 0.022.
-				lerpTime = lerpTime + Time.deltaTime * ((float)1.1f - lerpTime);
+				lerpTime = lerpTime + Time.deltaTime * (1.1f - lerpTime);
 				if (lerpTime > 1f) {
 					lerpTime = 1f;
 				}
@@ -161,21 +161,21 @@ public class MoveCamera : MonoBehaviour {
 			// Shrinks at 0.2 per second while speed is below zoom minus 8, down to about 9; grows
 			// with speed while speed is above it, up to about 11. At zoom 9 and speed 10 a 0.02 s
 			// step adds 0.004.
-			if ((float)zoom + 2f > (float)trunkSpeed + 10f && zoom > 9f) {
-				zoom = (float)zoom - Time.deltaTime * 0.2f;
+			if (zoom + 2f > trunkSpeed + 10f && zoom > 9f) {
+				zoom = zoom - Time.deltaTime * 0.2f;
 			}
-			if ((float)zoom + 2f < (float)trunkSpeed + 10f && zoom < 11f) {
-				zoom = (float)zoom + Time.deltaTime * trunkSpeed * 0.02f;
+			if (zoom + 2f < trunkSpeed + 10f && zoom < 11f) {
+				zoom = zoom + Time.deltaTime * trunkSpeed * 0.02f;
 			}
  
 			mainCamera.orthographicSize = zoom;
  
 			// Background scales 0.1 per zoom unit, so zoom 10 gives scale 1.
-			float zoomScaleX = (float)zoom * 0.1f;
+			float zoomScaleX = zoom * 0.1f;
 			backGround.transform.localScale = new Vector3 (zoomScaleX, zoomScaleX, 1f);
  
 			// Look-ahead grows with zoom: zoom 9 gives 6, zoom 11 gives 8.
-			trunkPosXOffset = (float)zoom - (float)3;
+			trunkPosXOffset = zoom - 3f;
 		}
 	}
  
@@ -189,7 +189,7 @@ public class MoveCamera : MonoBehaviour {
 		}
  
 		// Zoom step is proportional to the current size: size 15 changes by 0.3 per step.
-		zoomSpeed = (float)mainCamera.orthographicSize / 15f;
+		zoomSpeed = mainCamera.orthographicSize / 15f;
 		if (Input.GetKey (KeyCode.Z)) {
 			mainCamera.orthographicSize += zoomSpeed * 0.3f;
 			zoomCameraFromKeys = true;
@@ -201,76 +201,76 @@ public class MoveCamera : MonoBehaviour {
 			mainCamera.orthographicSize = 10f;
 		}
 		// Panning speed scales with zoom: size 10 pans 30 units per second.
-		moveSpeed = (float)mainCamera.orthographicSize * 3f;
+		moveSpeed = mainCamera.orthographicSize * 3f;
  
 		if (moveCameraFromKeys == true) {
-			transform.Translate ((float)Input.GetAxis ("Horizontal") * moveSpeed * Time.deltaTime, (float)Input.GetAxis ("Vertical") * moveSpeed * Time.deltaTime, 0);
+			transform.Translate (Input.GetAxis ("Horizontal") * moveSpeed * Time.deltaTime, Input.GetAxis ("Vertical") * moveSpeed * Time.deltaTime, 0);
 		}
 	}
  
 	private void  MoveBackground () {
 		// Shared left edge of the strip: -11 minus 0.12 of the quartered trunk x. Trunk x 400
 		// gives -23.
-		float xOffSet = (float)(-6) - (float)(trunkPosX * 0.12f) - (float)5;
+		float xOffSet = -6f - trunkPosX * 0.12f - 5f;
 		int tileWidth = 28;
  
 		// Six tiles 28 wide make a 168-wide strip. Each counter adds one strip length, so a tile
 		// that passes -60 jumps to the right end: -61 becomes 107.
-		ground1.transform.localPosition = new Vector3 ((float)xOffSet + (float)(tileWidth * 0) + kierrosG1 * tileWidth * 6, yOffSet, 10f);
-		ground2.transform.localPosition = new Vector3 ((float)xOffSet + (float)tileWidth + kierrosG2 * tileWidth * 6, yOffSet, 10f);
-		ground3.transform.localPosition = new Vector3 ((float)xOffSet + (float)(tileWidth * 2) + kierrosG3 * tileWidth * 6, yOffSet, 10f);
-		ground4.transform.localPosition = new Vector3 ((float)xOffSet + (float)(tileWidth * 3) + kierrosG4 * tileWidth * 6, yOffSet, 10f);
-		ground5.transform.localPosition = new Vector3 ((float)xOffSet + (float)(tileWidth * 4) + kierrosG5 * tileWidth * 6, yOffSet, 10f);
-		ground6.transform.localPosition = new Vector3 ((float)xOffSet + (float)(tileWidth * 5) + kierrosG6 * tileWidth * 6, yOffSet, 10f);
+		ground1.transform.localPosition = new Vector3 (xOffSet + tileWidth * 0 + kierrosG1 * tileWidth * 6, yOffSet, 10f);
+		ground2.transform.localPosition = new Vector3 (xOffSet + tileWidth + kierrosG2 * tileWidth * 6, yOffSet, 10f);
+		ground3.transform.localPosition = new Vector3 (xOffSet + tileWidth * 2 + kierrosG3 * tileWidth * 6, yOffSet, 10f);
+		ground4.transform.localPosition = new Vector3 (xOffSet + tileWidth * 3 + kierrosG4 * tileWidth * 6, yOffSet, 10f);
+		ground5.transform.localPosition = new Vector3 (xOffSet + tileWidth * 4 + kierrosG5 * tileWidth * 6, yOffSet, 10f);
+		ground6.transform.localPosition = new Vector3 (xOffSet + tileWidth * 5 + kierrosG6 * tileWidth * 6, yOffSet, 10f);
  
-		if (ground1.transform.localPosition.x < (float)(-60f)) {
+		if (ground1.transform.localPosition.x < -60f) {
 			kierrosG1++;
 		}
-		if (ground2.transform.localPosition.x < (float)(-60f)) {
+		if (ground2.transform.localPosition.x < -60f) {
 			kierrosG2++;
 		}
-		if (ground3.transform.localPosition.x < (float)(-60f)) {
+		if (ground3.transform.localPosition.x < -60f) {
 			kierrosG3++;
 		}
-		if (ground4.transform.localPosition.x < (float)(-60f)) {
+		if (ground4.transform.localPosition.x < -60f) {
 			kierrosG4++;
 		}
-		if (ground5.transform.localPosition.x < (float)(-60f)) {
+		if (ground5.transform.localPosition.x < -60f) {
 			kierrosG5++;
 		}
-		if (ground6.transform.localPosition.x < (float)(-60f)) {
+		if (ground6.transform.localPosition.x < -60f) {
 			kierrosG6++;
 		}
 	}
  
 	private void  MoveSky () {
-		float xOffSet = (float)(-6) - (float)(trunkPosX * 0.12f) - (float)5;
+		float xOffSet = -6f - trunkPosX * 0.12f - 5f;
 		int tileWidth = 28;
  
 		// Sky tiles use the same layout at z 11, behind the ground at z 10.
-		sky1.transform.localPosition = new Vector3 ((float)xOffSet + (float)(tileWidth * 0) + kierrosG1 * tileWidth * 6, yOffSet, 11f);
-		sky2.transform.localPosition = new Vector3 ((float)xOffSet + (float)tileWidth + kierrosG2 * tileWidth * 6, yOffSet, 11f);
-		sky3.transform.localPosition = new Vector3 ((float)xOffSet + (float)(tileWidth * 2) + kierrosG3 * tileWidth * 6, yOffSet, 11f);
-		sky4.transform.localPosition = new Vector3 ((float)xOffSet + (float)(tileWidth * 3) + kierrosG4 * tileWidth * 6, yOffSet, 11f);
-		sky5.transform.localPosition = new Vector3 ((float)xOffSet + (float)(tileWidth * 4) + kierrosG5 * tileWidth * 6, yOffSet, 11f);
-		sky6.transform.localPosition = new Vector3 ((float)xOffSet + (float)(tileWidth * 5) + kierrosG6 * tileWidth * 6, yOffSet, 11f);
+		sky1.transform.localPosition = new Vector3 (xOffSet + tileWidth * 0 + kierrosG1 * tileWidth * 6, yOffSet, 11f);
+		sky2.transform.localPosition = new Vector3 (xOffSet + tileWidth + kierrosG2 * tileWidth * 6, yOffSet, 11f);
+		sky3.transform.localPosition = new Vector3 (xOffSet + tileWidth * 2 + kierrosG3 * tileWidth * 6, yOffSet, 11f);
+		sky4.transform.localPosition = new Vector3 (xOffSet + tileWidth * 3 + kierrosG4 * tileWidth * 6, yOffSet, 11f);
+		sky5.transform.localPosition = new Vector3 (xOffSet + tileWidth * 4 + kierrosG5 * tileWidth * 6, yOffSet, 11f);
+		sky6.transform.localPosition = new Vector3 (xOffSet + tileWidth * 5 + kierrosG6 * tileWidth * 6, yOffSet, 11f);
  
-		if (sky1.transform.localPosition.x < (float)(-60f)) {
+		if (sky1.transform.localPosition.x < -60f) {
 			kierrosG1++;
 		}
-		if (sky2.transform.localPosition.x < (float)(-60f)) {
+		if (sky2.transform.localPosition.x < -60f) {
 			kierrosG2++;
 		}
-		if (sky3.transform.localPosition.x < (float)(-60f)) {
+		if (sky3.transform.localPosition.x < -60f) {
 			kierrosG3++;
 		}
-		if (sky4.transform.localPosition.x < (float)(-60f)) {
+		if (sky4.transform.localPosition.x < -60f) {
 			kierrosG4++;
 		}
-		if (sky5.transform.localPosition.x < (float)(-60f)) {
+		if (sky5.transform.localPosition.x < -60f) {
 			kierrosG5++;
 		}
-		if (sky6.transform.localPosition.x < (float)(-60f)) {
+		if (sky6.transform.localPosition.x < -60f) {
 			kierrosG6++;
 		}
 	}
