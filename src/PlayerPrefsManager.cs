@@ -19,7 +19,7 @@ public class PlayerPrefsManager : MonoBehaviour {
 	public int[] bikePrice;
  
 	public int coins;
-	public float wheelieCoins = (float)1;
+	public float wheelieCoins = 1f;
 	public int rateClicked;
 	public int rateOpened;
 	public int countDrive;
@@ -38,7 +38,7 @@ public class PlayerPrefsManager : MonoBehaviour {
 	public int powerLevel;
  
 	public int tiresLevel;
-	public float servicePercent = (float)100;
+	public float servicePercent = 100f;
  
 	public bool[] bikeLocked;
 	public bool[] stageLocked;
@@ -68,13 +68,13 @@ public class PlayerPrefsManager : MonoBehaviour {
 	public int dailyBonusCoins;
 	public int dailyBonusActive = 0;
  
-	public float driveMetersLast = (float)0;
+	public float driveMetersLast = 0f;
 	public int driveMetersGoal = 200;
 	public int driveMetersGoalLotted = 0;
 	public int driveBonusCoins = 100;
 	public string savedDateString = string.Empty;
  
-	public float bonusMeters = (float)0;
+	public float bonusMeters = 0f;
  
 	public int analytics150m;
  
@@ -237,7 +237,7 @@ public class PlayerPrefsManager : MonoBehaviour {
 		language = GetString ("language", "en");
  
 		coins = GetInt ("coins", 0);
-		wheelieCoins = GetFloat ("wheelieCoins", (float)1);
+		wheelieCoins = GetFloat ("wheelieCoins", 1f);
 		rateClicked = GetInt ("rateClicked", 0);
 		rateOpened = GetInt ("rateOpened", 0);
 		coinMultiX2 = GetInt ("coinMultiX2", 0);
@@ -268,7 +268,7 @@ public class PlayerPrefsManager : MonoBehaviour {
 		strengthLevel = GetInt ("strength" + bikeselection, 0);
 		energyLevel = GetInt ("energy" + bikeselection, 0);
 		tiresLevel = GetInt ("tires" + bikeselection, 0);
-		servicePercent = GetFloat ("servicePercent" + bikeselection, (float)100);
+		servicePercent = GetFloat ("servicePercent" + bikeselection, 100f);
  
 		// A missing key counts as locked. Bike 0 and stage 0 are forced unlocked after the loop
 		// whatever was stored.
@@ -334,12 +334,12 @@ public class PlayerPrefsManager : MonoBehaviour {
  
 		dailyBonusCoins = GetInt ("dailyBonusCoins", 0);
 		dailyBonusActive = GetInt ("dailyBonusActive", 0);
-		driveMetersLast = GetFloat ("driveMetersLast", (float)0);
+		driveMetersLast = GetFloat ("driveMetersLast", 0f);
 		driveMetersGoal = GetInt ("driveMetersGoal", 200);
 		driveMetersGoalLotted = GetInt ("driveMetersGoalLotted", 0);
 		driveBonusCoins = GetInt ("driveBonusCoins", 100);
 		savedDateString = GetString ("savedDateString", string.Empty);
-		bonusMeters = GetFloat ("bonusMeters", (float)0);
+		bonusMeters = GetFloat ("bonusMeters", 0f);
 		showRoadFighterAd = GetBool ("showRoadFighterAd", false);
 		heyplayChallenge = GetBool ("heyplayChallenge", false);
 	}
@@ -506,13 +506,13 @@ public class PlayerPrefsManager : MonoBehaviour {
 	/// Returns the last matching index; an unknown name gives 0.
 	/// </summary>
 	public int  GetStageNumber (string stage) {
-		int num = 0;
+		int stageNumber = 0;
 		for (int i = 0; i < stageName.Length; i++) {
 			if (stageName [i].Equals (stage)) {
-				num = i;
+				stageNumber = i;
 			}
 		}
-		return num;
+		return stageNumber;
 	}
  
 	/// <summary>
@@ -527,7 +527,7 @@ public class PlayerPrefsManager : MonoBehaviour {
 	/// dearest bike owned.
 	/// </summary>
 	public string  GetBestBike () {
-		string best = (string)"Grand Pappa";
+		string best = "Grand Pappa";
  
 		for (int i = 0; i < bikesQuantity; i++) {
 			if (bikeLocked [i] == false) {
@@ -539,34 +539,34 @@ public class PlayerPrefsManager : MonoBehaviour {
 	}
  
 	public int  GetBestBikeId () {
-		int num = 0;
+		int bestBikeId = 0;
  
 		for (int i = 0; i < bikesQuantity; i++) {
 			if (bikeLocked [i] == false) {
-				num = i;
+				bestBikeId = i;
 			}
 		}
  
-		return num;
+		return bestBikeId;
 	}
  
 	/// <summary>
 	/// An unknown selection gives 0.
 	/// </summary>
 	public int  GetBikeId () {
-		int num = 0;
+		int bikeId = 0;
  
 		for (int i = 0; i < bikesQuantity; i++) {
 			if (bikeselection.Equals (bikeName [i])) {
-				num = i;
+				bikeId = i;
 			}
 		}
  
-		return num;
+		return bikeId;
 	}
  
 	public string  GetBestStage () {
-		string best = (string)"Alps";
+		string best = "Alps";
  
 		for (int i = 0; i < stagesQuantity; i++) {
 			if (stageLocked [i] == false) {
@@ -582,19 +582,19 @@ public class PlayerPrefsManager : MonoBehaviour {
 	/// bestDistance. A record of 750 on stage 0 (goals 200, 400, 700) scores 3.
 	/// </summary>
 	public int  GetStarsQuantity () {
-		int num = 0;
+		int stars = 0;
  
 		for (int i = 0; i < stagesQuantity; i++) {
 			if (GetFloat ("bestRecord" + stageName [i], 0) >= goal3Meters [i]) {
-				num += 3;
+				stars += 3;
 			} else if (GetFloat ("bestRecord" + stageName [i], 0) >= goal2Meters [i]) {
-				num += 2;
+				stars += 2;
 			} else if (GetFloat ("bestRecord" + stageName [i], 0) >= goal1Meters [i]) {
-				num++;
+				stars++;
 			}
 		}
  
-		return num;
+		return stars;
 	}
  
 	/// <summary>
