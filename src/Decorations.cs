@@ -425,7 +425,7 @@ public class Decorations : MonoBehaviour {
 					if(addDeco) {
 						// Adding the prefab's own y lets each prefab keep its authored height
 						// above the record's y.
-						go [optimizeIndexAdd] = Instantiate (decorationTempPrefab, new Vector3 (((float)decorationList [optimizeIndexAdd]+xOffSet), ((float)decorationList [optimizeIndexAdd + 1] + yOffSet + decorationTempPrefab.transform.position.y), 0), Quaternion.identity) as GameObject;
+						go [optimizeIndexAdd] = Instantiate (decorationTempPrefab, new Vector3 (((float)decorationList [optimizeIndexAdd]+xOffSet), ((float)decorationList [optimizeIndexAdd + 1] + yOffSet + decorationTempPrefab.transform.position.y), 0), Quaternion.identity);
 						if (isBox) {
 							// Box sizes map to scale at 0.08 per unit, so a size of 25 gives scale
 							// 2.
